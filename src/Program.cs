@@ -45,7 +45,7 @@ namespace imagecv
 
                         // BinaryWriter always writes the ushort little-endian, low byte first, one
                         // value per pixel in row order with no header.
-                        fp.Write((ushort)ci);
+                        fp.Write(ci);
                     }
                 }
 
