@@ -16,17 +16,17 @@ namespace imagecv
 
             try
             {
-                int i, j;
+                int width, height;
                 Bitmap img = new Bitmap(args[0]);
-                i = img.Width;
-                j = img.Height;
+                width = img.Width;
+                height = img.Height;
 
                 // FileMode.Create truncates any existing title.grp in the working directory.
                 BinaryWriter fp = new BinaryWriter(new FileStream("title.grp", FileMode.Create));
 
-                for (int h = 0; h < j; ++h)
+                for (int h = 0; h < height; ++h)
                 {
-                    for (int w = 0; w < i; ++w)
+                    for (int w = 0; w < width; ++w)
                     {
                         byte[] cc = new byte[3];
                         cc[0] = img.GetPixel(w, h).B;
